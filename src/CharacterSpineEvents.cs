@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CharacterSpineEvents : MonoBehaviour
+{
+    public FishingLine fishingLine;
+    public void Throw()
+    {
+        Debug.Log("Throw event");
+        fishingLine.Launch();
+    }
+}

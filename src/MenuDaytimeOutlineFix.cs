@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MenuDaytimeOutlineFix : MonoBehaviour
+{
+    void Start()
+    {
+        Shader.SetGlobalFloat("_DayCycle", 0);
+    }
+}

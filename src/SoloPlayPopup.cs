@@ -1,0 +1,67 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+using Photon.Pun;
+
+public class SoloPlayPopup : Menu
+{
+    [SerializeField] protected TMP_InputField m_passwordInput;
+    [SerializeField] protected GameObject m_passwordTooShort;
+
+    [SerializeField] protected Button m_playButton;
+    [SerializeField] protected Button m_backButton;
+
+    private const int MIN_PASSWORD_SIZE = 6;
+
+    public override void SubscribeToEvents()
+    {
+        base.SubscribeToEvents();
+        m_playButton.onClick.AddListener(OnPlayButtonClick);
+        m_backButton.onClick.AddListener(OnBackButtonClick);
+        m_passwordInput.interactable = true;
+    }
+
+    public override void UnSubscribeToEvents()
+    {
+        base.UnSubscribeToEvents();
+        m_playButton.onClick.RemoveListener(OnPlayButtonClick);
+        m_backButton.onClick.RemoveListener(OnBackButtonClick);
+        m_passwordInput.interactable = false;
+    }
+
+    private void OnPlayButtonClick()
+    {
+        if (!IsValidPassword())
+        {
+            m_passwordTooShort.SetActive(true);
+            return;
+        }
+        UnSubscribeToEvents();
+
+        var password = m_passwordInput.text;
+
+        NetworkManager.Instance.JoinOfflineRoom(password, () => {
+            if (PhotonNetwork.IsMasterClient)
+            {
+                PhotonNetwork.LoadLevel(1);
+            }
+        }, SubscribeToEvents);
+    }
+
+    public override void PreShow()
+    {
+        base.PreShow();
+        m_passwordTooShort.SetActive(false);
+        m_passwordInput.text = string.Empty;
+    }
+
+    private bool IsValidPassword()
+    {
+        if (m_passwordInput.text.Length < MIN_PASSWORD_SIZE)
+        {
+            return false;
+        }
+
+        return true;
+    }
+}
