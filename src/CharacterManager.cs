@@ -7,14 +7,6 @@ using UnityEngine.InputSystem;
 using Photon.Pun;
 using Spine.Unity;
 
-[System.Flags]
-public enum CharacterBlockingFlags
-{
-    NONE = 0x00,
-    MINIGAME = 0x02, 
-    DIALOGUE = 0x04
-};
-
 [RequireComponent(typeof(CharacterController))]
 public class CharacterManager : MonoBehaviourPun, IPunObservable
 {
@@ -48,7 +40,7 @@ public class CharacterManager : MonoBehaviourPun, IPunObservable
     }
 
     public InteractableFish actualFish;
-    public bool IsInputBlocked => blockingFlag != CharacterBlockingFlags.NONE;
+    public bool IsInputBlocked => blockingFlag != CharacterBlockingFlags.NOT_BLOCKED;
     private void Start()
     {
         controller = GetComponent<CharacterController>();

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DialogueDisplay : MonoBehaviour
+{
+    public enum COORDINATES
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DialogueRole : MonoBehaviour
+{
+    public CharacterProfile characterProfile;
+}
