@@ -58,7 +58,7 @@ namespace Host
             Cauldron();
             var day = DayCycle(canvas);
             var gate = Go("TimerGate", null, new Vector3(0, 1, -10));
-            Box(gate, new Vector3(6, 2, 1), true);
+            Box(gate, new Vector3(20, 2, 1), true);
             Add<TimerStartTrigger>(gate, ("dayCycleManager", day));
             Villagers();
             Fox();
