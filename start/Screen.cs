@@ -60,6 +60,9 @@ namespace Host
                     .Select(i => i.name + (i.selectedToInteract ? " (selected, e interacts)" : "") +
                                  (i.InteractionHoldPercentage > 0 ? $" (held {i.InteractionHoldPercentage:P0})" : ""));
                 s.AppendLine("nearby: " + string.Join(", ", nearby.DefaultIfEmpty("nothing")));
+                var places = Object.FindObjectsOfType<Interactable>().Select(i => i.transform).Append(Find<TimerStartTrigger>().transform)
+                    .Select(t => $"{t.name} {t.position}");
+                s.AppendLine("places: " + string.Join(", ", places));
             }
             var brain = Find<CinemachineBrain>();
             if (brain && brain.ActiveVirtualCamera != null)
