@@ -58,7 +58,7 @@ public class BasicTextDisplay : MonoSingleton<BasicTextDisplay>
 
     IEnumerator DisplaySentenceRoutineWithEvents(Sentence sentence, DialogueRole dialogueRole)
     {
-        string noRich = Regex.Replace(sentence.text, "<[\\s\\S]*?>", "");
+        string noRich = Regex.Replace(tm.textPreprocessor.PreprocessText(sentence.text), "<[\\s\\S]*?>", "");
         var eventsMatch = Regex.Matches(noRich, "{[\\s\\S]*?}");
         List<TextEvent> events = new List<TextEvent>();
         for (int i = 0; i < eventsMatch.Count; i++)

@@ -287,6 +287,7 @@ public class InteractableFish : Interactable
     IEnumerator EndFishing()
     {
         Debug.Log("PESCA TERMINADA");
+        StopCoroutine(checkMoveC);
         CharacterManager player = Singleton<CharactersSystem>.Instance.LocalPlayer;
 
         player.Audio.ChangeSnapshot(player.Audio.WalkSnapshot, 0.33f);
