@@ -26,6 +26,10 @@ public class CharacterInteraction : MonoBehaviour
             }
             MonoSingleton<InteractionIcon>.Instance.positionSetter.SetPosition(currentInteraction.transform.position);
             currentInteraction.selectedToInteract = true;
+            if(holding && currentInteraction != holdingInteractable)
+            {
+                ResetHoldInteraction();
+            }
             if (!currentInteraction.holdInteraction)
             {
                 if (GlobalInputs.GetAction("Interact").triggered)
@@ -37,10 +41,6 @@ public class CharacterInteraction : MonoBehaviour
             {
                 var p = Singleton<CharactersSystem>.Instance.LocalPlayer;
                 var canInteract = !p.IsInputBlocked ||p.blockingFlag == CharacterBlockingFlags.INTERACTING;
-                if(holding && currentInteraction != holdingInteractable)
-                {
-                    ResetHoldInteraction();
-                }
                 if(GlobalInputs.GetAction("Interact").ReadValue<float>() == 1 && canInteract && currentInteraction.CanInteract())
                 {
                     if (holding)

@@ -109,7 +109,7 @@ namespace Host
             }
             Add<PlayerInventoryUI>(inventory, ("fishItemDisplays", slots));
 
-            var screen = Go("ScoreScreen", canvas.transform, ui: true);
+            var screen = Go("ScoreScreen", Go("ScoreCanvas", ui: true).transform, ui: true);
             var entries = Go("Entries", screen.transform, ui: true);
             Add<ScoreDisplayManager>(Go("ScoreDisplayManager"), ("scoreScreen", screen), ("fishEntryPrefab", ScoreEntry.GetComponent<ScoreFishAudio>()),
                 ("fishEntryParent", entries.transform), ("scoreText", Child<TextMeshProUGUI>(screen, "Score", ui: true)),
