@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, OutQuad, OutCirc }
+    public enum Ease { Linear, OutQuad, OutCirc }
 
     public delegate void TweenCallback();
     public delegate T DOGetter<out T>();

@@ -85,7 +85,6 @@ namespace UnityEngine
     {
         public Vector3[] positions = new Vector3[2];
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public sealed class ParticleSystem : Component

@@ -13,15 +13,7 @@ namespace UnityEngine.Rendering.PostProcessing
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class PostProcessAttribute : Attribute
     {
-        public readonly Type renderer;
-        public readonly PostProcessEvent eventType;
-        public readonly string menuItem;
-        public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true)
-        {
-            this.renderer = renderer;
-            this.eventType = eventType;
-            this.menuItem = menuItem;
-        }
+        public PostProcessAttribute(Type renderer, PostProcessEvent eventType, string menuItem, bool allowInSceneView = true) { }
     }
 
     [Serializable]
