@@ -15,7 +15,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float aspect = 16f / 9f;
+        const float aspect = 16f / 9f;
         public DepthTextureMode depthTextureMode;
 
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera");
@@ -71,7 +71,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         [NonSerialized] Material instance;
         public Material material => instance ?? (instance = new Material { name = name + " (Instance)" });
     }

@@ -62,7 +62,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public float drag;
         public bool useGravity = true;
-        public bool isKinematic;
     }
 
     public static class Physics
@@ -76,7 +75,7 @@ namespace UnityEngine
         internal static void Step()
         {
             float dt = Time.deltaTime;
-            foreach (var rb in Active<Rigidbody>().Where(r => !r.isKinematic))
+            foreach (var rb in Active<Rigidbody>())
             {
                 if (rb.useGravity) rb.velocity += gravity * dt;
                 rb.velocity *= Mathf.Clamp01(1 - rb.drag * dt);
