@@ -1,4 +1,4 @@
-// Scene 1, the town, as the host's builder lays it out. The player spawns at the square (0, 0); the
+// Scene 1, the town, as the host's builder lays it out. The player spawns within 1.5 of the square (0, 0); the
 // fishing pier is north at (0, 6), the cauldron east at (6, 0), the trial stall west at (-6, 0), the
 // villagers south-east (4, -5) and south-west (-4, -5), the timer gate south at (0, -10) and the fox
 // roams north-east around (10, 10).

@@ -271,7 +271,6 @@ namespace UnityEngine
         static int repeats;
 
         public static void Log(object message) => Write(message?.ToString());
-        public static void LogWarning(object message) => Write("Warning: " + message);
         public static void LogError(object message) => Write("Error: " + message);
         public static void LogException(Exception e) => Write("Exception: " + e);
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }

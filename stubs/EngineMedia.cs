@@ -129,8 +129,6 @@ namespace UnityEngine
         [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         /// <summary>Event function names by state or bool parameter, as the clips would call them (host data).</summary>
         public List<string> eventKeys = new List<string>(), eventFunctions = new List<string>();
-        [NonSerialized] string state;
-        public string currentState => state;
 
         public void SetBool(string name, bool value)
         {
@@ -141,14 +139,9 @@ namespace UnityEngine
 
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => parameters[name] = value;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
         public void SetTrigger(string name) => parameters[name] = "trigger";
 
-        public void Play(string stateName)
-        {
-            state = stateName;
-            SendEvents(stateName);
-        }
+        public void Play(string stateName) => SendEvents(stateName);
 
         public void AddEvent(string stateOrBool, string function)
         {
