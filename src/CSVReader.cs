@@ -43,7 +43,7 @@ public static class CSVReader {
                 columns = tableRows[i].Split(separator);
 
                 // Now assign values to the table.
-                for (int j = 0; j < columns.Length; j++) {
+                for (int j = 0; j < columns.Length && j < result.GetLength(0); j++) {
                     result[j, i] = columns[j];
                 }
             }

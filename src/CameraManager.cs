@@ -38,8 +38,8 @@ public class CameraManager : MonoSingleton<CameraManager>
 
     public void ChangeVCam(CinemachineVirtualCamera vcam)
     {
-        vcam.Priority = 10;
         brain.ActiveVirtualCamera.Priority = 0;
+        vcam.Priority = 10;
     }
 
     public void SetNoiseAmplitude(float amplitude)

@@ -124,7 +124,7 @@ public class CharacterInteraction : MonoBehaviour
             }
             else
             {
-                if (currentPriority < interactable.priority && distanceWithPlayer < currentInteractionDistance)
+                if (currentPriority < interactable.priority || (currentPriority == interactable.priority && distanceWithPlayer < currentInteractionDistance))
                 {
                     currentInteraction.selectedToInteract = false;
                     currentInteraction = interactable;

@@ -346,7 +346,7 @@ public class FishingLine : MonoBehaviour
         fishSprite.transform.localPosition = Vector3.zero;
         fishSprite.transform.localScale = Vector3.one * 0.75f;
         fishSprite.gameObject.SetActive(false);
-        catchedFishName.DOKill();
+        catchedFishName.transform.DOKill();
         catchedFishName.gameObject.SetActive(false);
         catchedFishName.text = "";
 

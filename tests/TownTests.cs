@@ -44,6 +44,7 @@ public class TownTests
         Assert.True(Mathf.Abs(p.transform.position.x) <= 1.5f && Mathf.Abs(p.transform.position.z) <= 0.5f);
         Assert.Same(p.transform, CameraManager.Instance.PlayerVCam.Follow);
         Assert.Equal("PlayerVCam", Live.name);
+        Assert.Equal(10, CameraManager.Instance.PlayerVCam.Priority);
         Assert.Equal("OFFLINETOWN", Play.Find<BannerNameManager>().bannerText.text);
         Assert.Same(p.transform.Find("Iteraction icon pos"), InteractionIcon.Instance.positionSetter.worldPositionTransform);
         Assert.Equal(p.transform.Find("fishingUI").position, FishingUI.Instance.transform.position);
@@ -126,14 +127,14 @@ public class TownTests
     }
 
     [Fact]
-    public void InteractionPicksHigherPriorityOnlyWhenNearer()
+    public void InteractionPicksHigherPriorityThenNearer()
     {
         Play.Scene(1, 7);
         Play.Stand(new Vector3(-5, 0, 0));
         var trial = Play.Find<InteractableTrial>();
         var beacon = Put(new Vector3(-3.8f, 0, 0));
         Play.Do("wait 0.1");
-        Assert.True(trial.selectedToInteract && !beacon.selectedToInteract);
+        Assert.True(beacon.selectedToInteract && !trial.selectedToInteract);
         beacon.prio = 5;
         beacon.transform.position = new Vector3(-5, 0, 0.5f);
         Play.Do("wait 0.1");
