@@ -15,9 +15,9 @@ public class CharacterSpawnManager : MonoBehaviourPun
             return;
         }
         
-        var myTransform = GetComponentsInChildren<Transform>();
+        var spawnPoints = GetComponentsInChildren<Transform>();
         Vector3 randomPos = new Vector3(Random.Range(-0.5f, 0.5f), 1, Random.Range(-0.5f, 0.5f));
-        var spawnPoint = myTransform[Random.Range(0, myTransform.Length)].position;
+        var spawnPoint = spawnPoints[Random.Range(0, spawnPoints.Length)].position;
         
         NetworkManager.Instance.SpawnObject<CharacterManager>("Player", spawnPoint + randomPos, Quaternion.identity);
     }

@@ -223,21 +223,21 @@ public class FishingLine : MonoBehaviour
 
         float distance = Vector3.Distance(Projectile.position, Target.position);
 
-        float elapse_time = distance / (Mathf.Sin(2 * firingAngle * Mathf.Deg2Rad) / gravity);
+        float squaredVelocity = distance / (Mathf.Sin(2 * firingAngle * Mathf.Deg2Rad) / gravity);
 
-        float Vx = Mathf.Sqrt(elapse_time) * Mathf.Cos(firingAngle * Mathf.Deg2Rad);
-        float Vy = Mathf.Sqrt(elapse_time) * Mathf.Sin(firingAngle * Mathf.Deg2Rad);
+        float Vx = Mathf.Sqrt(squaredVelocity) * Mathf.Cos(firingAngle * Mathf.Deg2Rad);
+        float Vy = Mathf.Sqrt(squaredVelocity) * Mathf.Sin(firingAngle * Mathf.Deg2Rad);
 
         float flightDuration = distance / Vx;
 
         Projectile.rotation = Quaternion.LookRotation(Target.position - Projectile.position);
 
-        float elapse_time2 = 0;
+        float elapsedTime = 0;
 
-        while (elapse_time2 < flightDuration)
+        while (elapsedTime < flightDuration)
         {
-            Projectile.Translate(0, (Vy - (gravity * elapse_time2)) * Time.deltaTime, Vx * Time.deltaTime);
-            elapse_time2 += Time.deltaTime;
+            Projectile.Translate(0, (Vy - (gravity * elapsedTime)) * Time.deltaTime, Vx * Time.deltaTime);
+            elapsedTime += Time.deltaTime;
             targetHookPosition = Projectile.transform.position;
             yield return null;
         }

@@ -152,17 +152,17 @@ public class NetworkManager : MonoBehaviourPunCallbacks
 
     public T SpawnObject<T>(string resourcesPath, Vector3 position, Quaternion rotation) where T : MonoBehaviourPun
     {
-        T gameObject;
+        T spawnedObject;
         if (PhotonNetwork.IsConnected)
         {
-            gameObject = PhotonNetwork.Instantiate(resourcesPath, position, rotation).GetComponent<T>();
+            spawnedObject = PhotonNetwork.Instantiate(resourcesPath, position, rotation).GetComponent<T>();
         }
         else
         {
             var prefab = Resources.Load<T>(resourcesPath);
-            gameObject = GameObject.Instantiate(prefab, position, rotation);
+            spawnedObject = GameObject.Instantiate(prefab, position, rotation);
         }
-        return gameObject;
+        return spawnedObject;
     }
 
     public override void OnLeftRoom()
