@@ -86,7 +86,6 @@ public class BasicTextDisplay : MonoSingleton<BasicTextDisplay>
         displaying = true;
  
 
-        int textSize = sentenceText.Length;
         float charIndex = 0;
         while (charIndex < tm.textInfo.characterCount)
         {

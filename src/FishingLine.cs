@@ -219,7 +219,7 @@ public class FishingLine : MonoBehaviour
 
     IEnumerator SimulateProjectile()
     {
-        Projectile.position = myTransform.position + new Vector3(0, 0.0f, 0);
+        Projectile.position = myTransform.position;
 
         float distance = Vector3.Distance(Projectile.position, Target.position);
 

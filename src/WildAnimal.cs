@@ -178,7 +178,7 @@ public class WildAnimal : MonoBehaviourPun, IPunObservable
     {
         FishData fish = MonoSingleton<FishDataManager>.Instance.GetFish(fishId);
 
-        heldFishPivot.GetComponent<SpriteRenderer>().sprite = fish.Icon; ;
+        heldFishPivot.GetComponent<SpriteRenderer>().sprite = fish.Icon;
         heldFishPivot.SetActive(true);
     }
 
