@@ -11,10 +11,3 @@ public struct Sentence
     public DialogueDisplay.COORDINATES coordinates;
 
 }
-
-public enum eWildAnimalState
-{
-    Wander,
-    Chase,
-    Flee
-}

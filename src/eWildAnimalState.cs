@@ -1,0 +1,6 @@
+public enum eWildAnimalState
+{
+    Wander,
+    Chase,
+    Flee
+}
